@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using Config;
+using System.IO;
+using System.Net.Mail;
+
+namespace Config
+{
+    class SendMail
+    {
+        List<string> mail;
+
+        /// <summary>
+        /// Fails with an index error if config.ini has fewer than nine lines.
+        /// </summary>
+        public void Send(Config cfg)
+        {
+            List<DriveInfo> Drives = global::Config.Drives.GetReadyDrives();
+            string body = "";
+            foreach (DriveInfo drive in Drives)
+            {
+                // Integer division truncates: 100 GB total with 25 GB free gives 75% full and
+                // 25600 MB remaining.
+                body += String.Format("\nDisk is {0}% full. {1} MB of {2} MB remaining on drive {3}\n", ((drive.TotalSize - drive.AvailableFreeSpace) * 100 / drive.TotalSize), (drive.AvailableFreeSpace / (1024 * 1024)), (drive.TotalSize / (1024 * 1024)), drive.Name);
+            }
+
+            mail = cfg.ReadConfig();
+            MailMessage message = new MailMessage();
+            message.From = new MailAddress(mail[5]);
+            message.To.Add(mail[6]);
+            message.Subject = mail[7];
+            message.Body = mail[8] + body;
+
+            SmtpClient smtpClient = new SmtpClient();
+            smtpClient.Host = mail[1];
+            smtpClient.EnableSsl = Convert.ToBoolean(mail[2]);
+
+            // Send failures are only printed to the console and do not propagate to the caller.
+            try
+            {
+                smtpClient.Send(message);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+
+        }
+    }
+}
