@@ -11,7 +11,7 @@ namespace Config
         List<string> mail;
 
         /// <summary>
-        /// Fails with an index error if config.ini has fewer than nine lines.
+        /// Fails with an index error if config.ini has fewer than ten lines.
         /// </summary>
         public void Send(Config cfg)
         {
@@ -30,10 +30,13 @@ namespace Config
             message.To.Add(mail[6]);
             message.Subject = mail[7];
             message.Body = mail[8] + body;
+            message.IsBodyHtml = Convert.ToBoolean(mail[9]);
 
             SmtpClient smtpClient = new SmtpClient();
+            smtpClient.Port = Convert.ToInt32(mail[0]);
             smtpClient.Host = mail[1];
             smtpClient.EnableSsl = Convert.ToBoolean(mail[2]);
+            smtpClient.Credentials = new System.Net.NetworkCredential(mail[3], mail[4]);
 
             // Send failures are only printed to the console and do not propagate to the caller.
             try

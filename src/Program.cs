@@ -1,0 +1,10 @@
+namespace Config
+{
+    class Program
+    {
+        static void Main()
+        {
+            new SendMail().Send(new Config());
+        }
+    }
+}
