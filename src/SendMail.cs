@@ -47,6 +47,8 @@ namespace Config
             {
                 Console.WriteLine(ex.Message);
             }
+            smtpClient.Dispose();
+            message.Dispose();
 
         }
     }
