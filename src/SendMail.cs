@@ -15,9 +15,9 @@ namespace Config
         /// </summary>
         public void Send(Config cfg)
         {
-            List<DriveInfo> Drives = global::Config.Drives.GetReadyDrives();
+            List<DriveInfo> drives = Drives.GetReadyDrives();
             string body = "";
-            foreach (DriveInfo drive in Drives)
+            foreach (DriveInfo drive in drives)
             {
                 // Integer division truncates: 100 GB total with 25 GB free gives 75% full and
                 // 25600 MB remaining.
