@@ -61,7 +61,6 @@ namespace Config
             List<string> fileConfig = new List<string>();
             StreamReader sr = new StreamReader(appFile);
             string fileLine;
-            int i = 0;
             while (!sr.EndOfStream)
             {
                 fileLine = sr.ReadLine();
@@ -69,7 +68,6 @@ namespace Config
                 // '=' is kept whole. A '|' in a value becomes a line break, allowing multi-line
                 // bodies.
                 fileConfig.Add(fileLine.Substring(fileLine.IndexOf("=") + 1).Replace("|", Environment.NewLine));
-                i++;
             }
             
             sr.Close();
