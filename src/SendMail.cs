@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Config;
 using System.IO;
 using System.Net.Mail;
 
